@@ -122,10 +122,10 @@ public class InputNamePage : Singleton<InputNamePage>
 
     void SetUserName()
     {
-        PlayerData.UserName = "GUEST";
+        PlayerData.strName = "GUEST";
         if (inputField.text.Length > 0)
         {
-            PlayerData.UserName = inputField.text;
+            PlayerData.strName = inputField.text;
         }
     }
 

@@ -90,7 +90,7 @@ public class ShotPage : Singleton<ShotPage>
         }
     }
 
-    public void CreateShot(bool _bIsPlay, bool _bIsHit, Vector3 vector3, int _n)
+    public void CreateShot(bool _bIsPlay, bool _bIsHit, Vector3 vector3, int _n = 0)
     {
         Vector3 _v3Pos;
         if (Application.platform == RuntimePlatform.WindowsPlayer)

@@ -240,6 +240,10 @@ public class UdpSocketUnirx : Singleton<UdpSocketUnirx>
             b.CheckNetwork();
             keyValuePair[sIP] = b;
         }
+        else if (_sPacketSourceIP.Equals(_sServerIP) && CallbackCommadEnded != null)
+        {
+            CallbackCommadEnded(msg);
+        }
     }
     #endregion
 
