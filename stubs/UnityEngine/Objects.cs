@@ -69,6 +69,7 @@ namespace UnityEngine
         {
             foreach (Transform child in gameObject.transform.children.ToArray())
                 DestroyTree(child.gameObject);
+            gameObject.transform.children.Clear();
             foreach (Component component in gameObject.components.ToArray())
                 DestroyComponent(component);
             gameObject.destroyed = true;
@@ -192,12 +193,12 @@ namespace UnityEngine
             get => _parent;
             set
             {
-                if (_parent != null)
+                if ((object)_parent != null)
                     _parent.children.Remove(this);
                 else
                     GameObject.roots.Remove(gameObject);
                 _parent = value;
-                if (value != null)
+                if ((object)value != null)
                     value.children.Add(this);
                 else if (!gameObject.destroyed)
                     GameObject.roots.Add(gameObject);
@@ -205,7 +206,7 @@ namespace UnityEngine
         }
 
         // World position: the local positions summed up the parents.
-        public Vector3 position => _parent == null ? localPosition : _parent.position + localPosition;
+        public Vector3 position => (object)_parent == null ? localPosition : _parent.position + localPosition;
 
         public Transform GetChild(int index)
         {
@@ -376,14 +377,15 @@ namespace UnityEngine
             Frame();
         }
 
-        // Text typed into the selected input field, then Enter.
+        // Text typed into the selected input field, then Enter. As in Unity, selecting the field selected all
+        // of its text, so the first character typed replaces it.
         public static void Type(string text)
         {
             UI.InputField field = EventSystems.EventSystem.currentSelectedGameObject?.GetComponent<UI.InputField>();
             if (field != null)
             {
-                foreach (char c in text)
-                    field.text += c;
+                for (int i = 1; i <= text.Length; i++)
+                    field.text = text.Substring(0, i);
                 Input.down.Add(KeyCode.Return);
                 Run(() => field.onEndEdit.Invoke(field.text));
             }
