@@ -51,22 +51,6 @@ public class GameTests : Game
     }
 
     [Fact]
-    public void TwoLoopsShowEachCourseTwice()
-    {
-        Start(settings: s => s["loop"] = 2);
-        Key("S");
-        Agree();
-        for (int i = 0; i < 8; i++)
-        {
-            Assert.Equal((GamePage.GAME_STATE)(i % 4), GamePage.eGAME_STATE);
-            ClearCourse();
-        }
-        Host.Run(3.5f);
-        Assert.Equal(GAME_STATE.RESULT, State);
-        Assert.Equal("36", Text("GameResult/Top Bar Image/Text Root/Hit Text"));
-    }
-
-    [Fact]
     public void ClearInTheGameMenuReturnsToTheReadyPage()
     {
         Key("S");

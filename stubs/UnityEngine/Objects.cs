@@ -110,7 +110,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
@@ -133,7 +132,6 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() where T : Component => components.OfType<T>().ToArray();
 
-        public T[] GetComponentsInChildren<T>() where T : Component => transform.GetComponentsInChildren<T>();
 
         // Every object of the scene, parents before their children.
         internal static IEnumerable<GameObject> All()
