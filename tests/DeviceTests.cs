@@ -8,11 +8,17 @@ public class DeviceTests : Game
 
     static string Row(int i) => Object("Device Setting Panel/Slave Device Root").transform.GetChild(i).GetComponent<UnityEngine.UI.Text>().text;
 
+    // As a display does, it says it is alive until it is seen (the master's socket may not be up yet).
     static void Register(string ip)
     {
         int count = Udp.keyValuePair.Count;
-        Send(ip, "{\"cmd\":200,\"idx\":0,\"IP\":\"" + ip + "\"}");
-        Until(() => Udp.keyValuePair.Count == count + 1);
+        Until(() =>
+        {
+            if (Udp.keyValuePair.Count > count)
+                return true;
+            Send(ip, "{\"cmd\":200,\"idx\":0,\"IP\":\"" + ip + "\"}");
+            return false;
+        });
     }
 
     // Lets a packet that cannot be seen arrive, then runs the frame that delivers it.
@@ -71,8 +77,9 @@ public class DeviceTests : Game
     [Fact]
     public void ServerCommandsStartTheGameAndItsCourses()
     {
+        Register("127.0.0.4");
         Udp._sServerIP = "127.0.0.2";
-        Send("127.0.0.4", "{\"cmd\":0,\"gindex\":2}");
+        Send("127.0.0.5", "{\"cmd\":0,\"gindex\":2}");
         Deliver();
         Assert.False(Object("Game Panel").activeSelf);
 
