@@ -9,9 +9,11 @@ public class GameTests : Game
     public void NameEnteredWithTheDialKeysPlaysTheGame()
     {
         Key("S");
+        UnityEngine.UI.InputField field = Object("ShooterPanel/User InputField").GetComponent<UnityEngine.UI.InputField>();
+        string name = field.text + "J";
         Key("M");
-        string name = Object("ShooterPanel/User InputField").GetComponent<UnityEngine.UI.InputField>().text;
-        Assert.EndsWith("J", name);
+        Assert.Equal(name.Substring(0, System.Math.Min(8, name.Length)), field.text);
+        name = field.text;
 
         Agree();
         Assert.Equal(name, PlayerData.strName);

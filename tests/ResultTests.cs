@@ -16,7 +16,7 @@ public class ResultTests : Game
         Host.Type(name);
         Host.Run(4f);
         for (int i = 0; i < misses; i++)
-            Shot(540, 1600);
+            Shot(540, 1900);
         for (int i = 0; i < 4; i++)
             ClearCourse();
         Host.Run(3.5f);
