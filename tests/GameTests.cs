@@ -66,12 +66,13 @@ public class GameTests : Game
     [Fact]
     public void TimeOverShowsAFailedResultThatIsNotRanked()
     {
-        Start(fresh: true, settings: s => s["playTimeSec"] = 1);
+        Start(fresh: true, settings: s => s["playTimeSec"] = 5);
         Key("S");
         Agree();
-        Host.Run(96f);
+        Host.Run(3.2f);
         Assert.Equal(GAME_STATE.GAME, State);
-        Host.Run(4f);
+        Assert.InRange(PlayerData._nTimerCount, 3.8f, 5f);
+        Host.Run(1.2f);
 
         Assert.Equal(GAME_STATE.RESULT, State);
         Assert.True(PlayerData.FAIL);

@@ -10,7 +10,7 @@ public class StartTests : Game
         Assert.True(Object("Rules Panel").activeSelf);
         foreach (string panel in new[] { "ShooterPanel", "Game Panel", "GameResult", "Setting Panel", "Player Input Panel", "NoticeUIPanel", "Overlay Panel", "Timer Panel" })
             Assert.False(Object(panel).activeSelf, panel);
-        Assert.Equal(60 * 100, PlayerData._nLimiteTimerCount);
+        Assert.Equal(60, PlayerData._nLimiteTimerCount);
     }
 
     [Fact]

@@ -139,7 +139,7 @@ public class SettingPage : Singleton<SettingPage>
     {
         AudioVolumeSet();
 
-        PlayerData._nLimiteTimerCount = (int.Parse(jObject["playTimeSec"].ToString()) * 100);
+        PlayerData._nLimiteTimerCount = (int.Parse(jObject["playTimeSec"].ToString()));
         PlayerData._nLimitShootCount = int.Parse(jObject["bullet"].ToString());
 
         LoopCount = int.Parse(jObject["loop"].ToString()) * 4;
