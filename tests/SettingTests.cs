@@ -15,6 +15,7 @@ public class SettingTests : Game
     [Fact]
     public void GameSettingsAreSavedAndReadBackByANewStart()
     {
+        Start(fresh: true, settings: s => s["penalty"] = 2015);
         Key("LM");
         Assert.True(Object("GameSettingPanel").activeSelf);
         Assert.Equal("60", Field("Play Time GameObject"));
@@ -24,17 +25,17 @@ public class SettingTests : Game
         Assert.Equal(GAME_STATE.RULES, State);
         JObject saved = Saved();
         Assert.Equal(65, (int)saved["playTimeSec"]);
-        Assert.Equal(990, (int)saved["penalty"]);
+        Assert.Equal(2005, (int)saved["penalty"]);
         Assert.Equal(2, (int)saved["loop"]);
         Assert.Equal(0, (int)saved["tshow"]);
         Assert.Equal(8, Singleton<SettingPage>.Instance.LoopCount);
 
         Start();
-        Assert.Equal(6500, PlayerData._nLimiteTimerCount);
-        Assert.Equal(990, Singleton<SettingPage>.Instance.Penalty);
+        Assert.Equal(65, PlayerData._nLimiteTimerCount);
+        Assert.Equal(2005, Singleton<SettingPage>.Instance.Penalty);
         Key("LM");
         Assert.Equal("65", Field("Play Time GameObject"));
-        Assert.Equal("0.990", Field("Miss Penalty GameObject"));
+        Assert.Equal("2.005", Field("Miss Penalty GameObject"));
     }
 
     [Fact]
@@ -44,7 +45,7 @@ public class SettingTests : Game
         Assert.Equal(GAME_STATE.RULES, State);
         Assert.False(Object("Setting Panel").activeSelf);
         Assert.False(File.Exists(Path.Combine(Output, "config")));
-        Assert.Equal(6000, PlayerData._nLimiteTimerCount);
+        Assert.Equal(60, PlayerData._nLimiteTimerCount);
     }
 
     [Fact]

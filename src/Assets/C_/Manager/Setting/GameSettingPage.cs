@@ -611,7 +611,7 @@ public class GameSettingPage : Singleton<GameSettingPage>
     public void SaveGameConfig()
     {
         Singleton<SettingPage>.Instance.jObject["playTimeSec"] = _inputFields[0].text;
-        Singleton<SettingPage>.Instance.jObject["penalty"] = (float.Parse(_inputFields[1].text) * 1000).ToString();
+        Singleton<SettingPage>.Instance.jObject["penalty"] = Mathf.RoundToInt(float.Parse(_inputFields[1].text) * 1000).ToString();
         Singleton<SettingPage>.Instance.jObject["loop"] = _inputFields[2].text;
         for(int n = 0; n < _deviceToggles.Length; ++n) 
         {
