@@ -68,6 +68,7 @@ public class ResultTests : Game
         Start();
         Key("M");
         Assert.Equal("12.34", RowText(0, "Time Text"));
+        Assert.Equal("-", Text("GameResult/Top Bar Image/Text Root/Time Text"));
 
         Keys("L", "S");
         Assert.Equal(GAME_STATE.NOTICE, State);

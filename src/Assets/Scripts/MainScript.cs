@@ -199,6 +199,7 @@ public class MainScript : MonoBehaviour
     void StartGame()
     {
         PlayerData.ResetPlayerData();
+        PlayerData.FAIL = false;
         foreach (DeviceInformation device in Singleton<UdpSocketUnirx>.Instance.keyValuePair.Values)
         {
             device._nHitCount = 0;

@@ -24,6 +24,5 @@ public static class PlayerData
         _nHitCount = 0;
         _nMissCount = 0;
         _nTimerCount = 0;
-        FAIL = false;
     }
 }
