@@ -12,7 +12,7 @@ public static class SceneObjects
 
         Transform settings = GameObject.Find("GameSettingPanel").transform;
         Toggles(settings.Find("Device Display GameObject"), "Random", "Time About");
-        Toggles(settings.Find("Target Show GameObject"), "Random", "Time About", "Group");
+        Toggles(settings.Find("Target Show GameObject"), "Group", "Random", "Time About");
         settings.Find("Vol Etc GameObject/Vol");
         Toggles(settings.Find("Vol Etc GameObject"), "C2", "XU4");
     }

@@ -39,6 +39,15 @@ public class SettingTests : Game
     }
 
     [Fact]
+    public void TouchOnGroupSelectsTheFirstTargetShowToggle()
+    {
+        Key("LM");
+        Object("GameSettingPanel/Target Show GameObject/Group/Background").AddComponent<BoxCollider2D>().size = new Vector2(50, 50);
+        Shot(540, 960);
+        Assert.True(Object("GameSettingPanel/Target Show GameObject/Group").GetComponent<Toggle>().isOn);
+    }
+
+    [Fact]
     public void CancelKeepsTheSettings()
     {
         Keys("LM", "D", "R", "M");

@@ -32,6 +32,15 @@ public class StartTests : Game
     }
 
     [Fact]
+    public void BothKeysReadTogetherWhenTheyLandInNextFrames()
+    {
+        Host.Press(KeyCode.L);
+        Host.Press(KeyCode.M);
+        Host.Run(0.1f);
+        Assert.Equal(GAME_STATE.SETTING, State);
+    }
+
+    [Fact]
     public void ShotOnTheNextButtonGoesToTheReadyPage()
     {
         GameObject next = Object("Rules Panel/Next Button");

@@ -137,15 +137,15 @@ public class GameSettingPage : Singleton<GameSettingPage>
                 _nSelectIndex = 5;
                 ValueSelectAction();
             }
-            else if (gameObject.transform.parent.name.Equals(subParents[4]))
+        }
+        else if (gameObject.transform.parent.parent.name.Equals(parents[4]))
+        {
+            if (gameObject.transform.parent.name.Equals(subParents[4]))
             {
                 _nSelectIndex = 6;
                 ValueSelectAction();
             }
-        }
-        else if (gameObject.transform.parent.parent.name.Equals(parents[4]))
-        {
-            if (gameObject.transform.parent.name.Equals(subParents[2]))
+            else if (gameObject.transform.parent.name.Equals(subParents[2]))
             {
                 _nSelectIndex = 7;
                 ValueSelectAction();
@@ -198,6 +198,9 @@ public class GameSettingPage : Singleton<GameSettingPage>
             Singleton<LevelSettingPage>.Instance.StartShow();
             return;
         }
+        HideSelectImages();
+        Singleton<SettingPage>.Instance.SelectTitle(0, false);
+        Singleton<SettingPage>.Instance.SelectSaveButton(false);
         SelectAction();
     }
 

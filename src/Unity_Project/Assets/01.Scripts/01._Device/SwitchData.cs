@@ -13,24 +13,57 @@ public class SwitchData : Singleton<SwitchData>
         CallbackKeyEnded = onCallbackKey;
     }
 
+    // S, M, L 은 짝 키(SM, LM)가 다른 프레임에 들어올 수 있어 잠시 기다린 뒤 보낸다
+    private const float PAIR_TIME = 0.08f;
+    private string _sWaitKey = null;
+    private float _fWaitTime = 0f;
+
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.M) && Input.GetKeyDown(KeyCode.S))
+        bool bS = Input.GetKeyDown(KeyCode.S) || _sWaitKey == "S";
+        bool bM = Input.GetKeyDown(KeyCode.M) || _sWaitKey == "M";
+        bool bL = Input.GetKeyDown(KeyCode.L) || _sWaitKey == "L";
+        if (bM && bS)
         {
+            _sWaitKey = null;
             Send("SM");
             return;
         }
-        if (Input.GetKeyDown(KeyCode.M) && Input.GetKeyDown(KeyCode.L))
+        if (bM && bL)
         {
+            _sWaitKey = null;
             Send("LM");
             return;
         }
+        _fWaitTime += Time.deltaTime;
         for (int i = 0; i < _keys.Length; i++)
         {
             if (Input.GetKeyDown(_keys[i]))
             {
-                Send(_keys[i].ToString());
+                SendWaitKey();
+                if (i < 3)
+                {
+                    _sWaitKey = _keys[i].ToString();
+                    _fWaitTime = 0f;
+                }
+                else
+                {
+                    Send(_keys[i].ToString());
+                }
             }
+        }
+        if (_fWaitTime >= PAIR_TIME)
+        {
+            SendWaitKey();
+        }
+    }
+
+    void SendWaitKey()
+    {
+        if (_sWaitKey != null)
+        {
+            Send(_sWaitKey);
+            _sWaitKey = null;
         }
     }
 
