@@ -313,8 +313,9 @@ public class GameRankManager : Singleton<GameRankManager>
             GPUtils.CreateDirectory("Output");
             GPUtils.Write(GPUtils.PathForDocumentsFile(strPath), jObject);
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            Debug.LogError(ex);
         }
     }
 }

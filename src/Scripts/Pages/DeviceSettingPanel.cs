@@ -57,7 +57,7 @@ public class DeviceSettingPanel : Singleton<DeviceSettingPanel>
 
     public bool GetActive()
     {
-        return _objDeviceSettingPanel.activeSelf;
+        return Show;
     }
 
     public void OnTouchEnded(float _fX, float _fY, bool show)

@@ -602,7 +602,7 @@ public class ResultPage : Singleton<ResultPage>
                         }
                     }
 
-                    if (nUserRank < 0)
+                    if (nUserRank < 1)
                     {
                         return;
                     }
@@ -764,8 +764,8 @@ public class ResultPage : Singleton<ResultPage>
             m_txtPenaltySymbol.text = "";
 
 
-            soloRankData.Clear();
-            topRankData.Clear();
+            soloRankData?.Clear();
+            topRankData?.Clear();
         }
         catch
         {

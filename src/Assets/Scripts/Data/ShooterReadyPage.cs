@@ -402,7 +402,7 @@ public class ShooterReadyPage : Singleton<ShooterReadyPage>
             nGroupIndex = 2;
             nClickCharIndex = 0;
             nDialKeyIndex = 1;
-            nLastDialKeyIndex = 0;
+            nLastDialKeyIndex = -1;
             GroupIndexSelect();
         }
         else
@@ -411,7 +411,7 @@ public class ShooterReadyPage : Singleton<ShooterReadyPage>
             nGroupIndex = 1;
             nClickCharIndex = 0;
             nDialKeyIndex = 4;
-            nLastDialKeyIndex = 0;
+            nLastDialKeyIndex = -1;
             GroupIndexSelect();
             SelectDialKey();
         }

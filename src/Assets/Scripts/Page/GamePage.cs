@@ -315,6 +315,7 @@ public class GamePage : Singleton<GamePage>
 
     void ShootChecker(Vector3 vector3, bool show)
     {
+        bool bWasMenuOn = isMenuOn;
         if (isMenuOn)
         {
             animMenuButton.Play("MenuButton_Back", -1, 0);
@@ -328,11 +329,11 @@ public class GamePage : Singleton<GamePage>
             {
                 AudioPlayer.Instance.Play("Etc", "Button");
                 ++nMenuHitCount;
-                if (!isMenuOn)
+                if (!bWasMenuOn)
                 {
                     animMenuButton.Play("MenuButton_Spread", -1, 0);
                 }
-                isMenuOn = !isMenuOn;
+                isMenuOn = !bWasMenuOn;
                 AllUnSelectImage();
                 nSelectIndex = 0;
                 m_goSelectImages[nSelectIndex].SetActive(true);

@@ -91,7 +91,7 @@ public class ConnectPanel : Singleton<ConnectPanel>
         {
             StopCoroutine(coLoingProgress);
         }
-        m_lodingProgresstImage.transform.Rotate(0, 0, 0);
+        m_lodingProgresstImage.transform.localEulerAngles = Vector3.zero;
     }
 
     public void DisconnectSerialPort()

@@ -92,7 +92,7 @@ public class UdpSocketUnirx : Singleton<UdpSocketUnirx>
                 {
                     ip = null;
                     Byte[] receiveData = _mUdpClient.Receive(ref ip);
-                    string receivedText = Encoding.ASCII.GetString(receiveData);
+                    string receivedText = Encoding.UTF8.GetString(receiveData);
                     observer.OnNext(new UdpState(ip, receivedText));
                 }
                 catch (SocketException ex)

@@ -102,7 +102,7 @@ public class TargetTypeBPage : Singleton<TargetTypeBPage>
         {
             int nTargetIndex = TargetIndexCheck(-vector3.y + 1920);
 
-            if (_nTargetDowntArray[nTargetIndex] != 1)
+            if (nTargetIndex > -1 && _nTargetDowntArray[nTargetIndex] != 1)
             {
                 _nTargetDowntArray[nTargetIndex] = 1;
 

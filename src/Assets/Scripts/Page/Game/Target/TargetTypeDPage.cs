@@ -65,7 +65,7 @@ public class TargetTypeDPage : Singleton<TargetTypeDPage>
     {
         for (int i = 0; i < 3; i++)
         {
-            if (i * 360 <= _fX && _fX < i * 360 + 361)
+            if (i * 360 <= _fX && _fX < i * 360 + 360)
             {
                 return i;
             }
