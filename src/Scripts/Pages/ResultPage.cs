@@ -239,8 +239,6 @@ public class ResultPage : Singleton<ResultPage>
 
             if (gameObject.name.Contains("Tab"))
             {
-                SingletonA<AudioPlayer>.Instance.Play("Etc", "Button", false);
-
                 int tab = int.Parse(gameObject.name.Split(' ')[1]);
 
                 if (tab == 3)
@@ -259,8 +257,6 @@ public class ResultPage : Singleton<ResultPage>
 
             else if (gameObject.name.Contains("Back"))
             {
-                SingletonA<AudioPlayer>.Instance.Play("Etc", "Button", false);
-
                 AllUnSelectImage();
 
                 nSwitchIndex = 1;
@@ -275,15 +271,11 @@ public class ResultPage : Singleton<ResultPage>
 
             else if (gameObject.name.Contains("Agree"))
             {
-                SingletonA<AudioPlayer>.Instance.Play("Etc", "Button", false);
-
                 m_nRet = 1;
             }
 
             else if (gameObject.name.Contains("Home"))
             {
-                SingletonA<AudioPlayer>.Instance.Play("Etc", "Button", false);
-
                 m_nRet = 2;
             }
 
